@@ -1,0 +1,31 @@
+using System.Globalization;
+using System.Text;
+using Microsoft.Extensions.DependencyInjection;
+using PvPayback.Core;
+
+namespace PvPayback.Shared.Services;
+
+/// <summary>Writes the stored years as a ';' separated CSV file and hands it to IFileSaveService.</summary>
+public sealed class YearCsvExport(YearStore store, IFileSaveService files)
+{
+    public const string FileName = "pv-payback.csv";
+
+    public async Task ExportAsync()
+    {
+        var csv = new StringBuilder("Jahr;Produktion (kWh);Einspeisung (kWh);Netzbezug (kWh);Strompreis (EUR/kWh);Einspeisevergütung (EUR/kWh)\r\n");
+        foreach (var year in await store.ListAsync())
+        {
+            csv.AppendJoin(';', new object[] { year.Year, year.Production, year.FeedIn, year.GridPurchase, year.PurchasePrice, year.FeedInTariff }
+                .Select(value => Convert.ToString(value, CultureInfo.CurrentCulture))).Append("\r\n");
+        }
+        // The byte order mark lets spreadsheet programs read the umlauts as UTF-8.
+        await files.SaveAsync(FileName, [.. Encoding.UTF8.Preamble, .. Encoding.UTF8.GetBytes(csv.ToString())]);
+    }
+}
+
+public static class UiServiceExtensions
+{
+    /// <summary>Registers the library's own UI services; the host registers IFileSaveService.</summary>
+    public static IServiceCollection AddPvPaybackUi(this IServiceCollection services) =>
+        services.AddSingleton<YearCsvExport>();
+}
