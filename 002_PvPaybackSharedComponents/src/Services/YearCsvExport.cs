@@ -15,8 +15,9 @@ public sealed class YearCsvExport(YearStore store, IFileSaveService files)
         var csv = new StringBuilder("Jahr;Produktion (kWh);Einspeisung (kWh);Netzbezug (kWh);Strompreis (EUR/kWh);Einspeisevergütung (EUR/kWh)\r\n");
         foreach (var year in await store.ListAsync())
         {
-            csv.AppendJoin(';', new object[] { year.Year, year.Production, year.FeedIn, year.GridPurchase, year.PurchasePrice, year.FeedInTariff }
-                .Select(value => Convert.ToString(value, CultureInfo.CurrentCulture))).Append("\r\n");
+            // G29 leaves out trailing zeros, which depend on how the value was stored.
+            csv.Append(year.Year).AppendJoin("", new[] { year.Production, year.FeedIn, year.GridPurchase, year.PurchasePrice, year.FeedInTariff }
+                .Select(value => ";" + value.ToString("G29", CultureInfo.CurrentCulture))).Append("\r\n");
         }
         // The byte order mark lets spreadsheet programs read the umlauts as UTF-8.
         await files.SaveAsync(FileName, [.. Encoding.UTF8.Preamble, .. Encoding.UTF8.GetBytes(csv.ToString())]);
