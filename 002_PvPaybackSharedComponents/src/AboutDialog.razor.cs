@@ -245,6 +245,7 @@ public class AboutDialog : ComponentBase
         if (_result.Update is { } update)
         {
             _visible = false;
+            StateHasChanged();
             await OnUpdateFound.InvokeAsync(update);
         }
     }

@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using PvPayback.Core;
 using PvPayback.Core.Versioning;
 using PvPayback.Shared;
-using PvPayback.Shared.Components;
 using PvPayback.Shared.Services;
 
 namespace PvPayback.Tests;
@@ -12,13 +11,14 @@ public class ScreenTests : BunitContext
 {
     private readonly List<(string Name, byte[] Content)> _saved = [];
     private readonly UpdateServiceTests.Launcher _launcher = new();
+    private readonly Uri _server = UpdateServiceTests.Serve(UpdateServiceTests.NewerRelease);
 
     public ScreenTests()
     {
         var environment = new AppEnvironment(new AppVersionInfo(new Version(1, 0, 0, 0), 0), AppPlatform.Android);
         Services.AddPvPaybackCore(TestSetup.TempPath("pvpayback.db")).AddPvPaybackUi()
             .AddSingleton<IFileSaveService>(new FileSaver(_saved)).AddSingleton(environment)
-            .AddSingleton(new UpdateService(environment, new Uri("http://127.0.0.1:9/"), _launcher));
+            .AddSingleton(new UpdateService(environment, _server, _launcher));
         Services.GetRequiredService<YearStore>().InitializeAsync().Wait();
     }
 
@@ -96,22 +96,25 @@ public class ScreenTests : BunitContext
     }
 
     [Fact]
-    public async Task AFoundUpdate_IsDownloadedOnlyAfterYes()
+    public void AFoundUpdate_HidesAboutAndIsDownloadedOnlyAfterYes()
     {
         var cut = Screen();
-        var about = cut.FindComponent<AboutDialog>().Instance;
-        var update = new AvailableUpdate("1.1.0", new Uri("http://127.0.0.1:9/downloads/android"));
+        void CheckForUpdates()
+        {
+            cut.Find(".app-header button").Click();
+            cut.FindAll("button").Single(button => button.TextContent.Contains("Nach Updates suchen")).Click();
+            cut.WaitForElement(".confirm-dialog");
+            Assert.Single(cut.FindAll(".e-dialog"));
+        }
 
-        var declined = cut.InvokeAsync(() => about.OnUpdateFound.InvokeAsync(update));
+        CheckForUpdates();
         Assert.Contains("Version 1.1.0", cut.Find(".confirm-dialog").TextContent);
         cut.FindAll(".e-footer-content button")[1].Click();
-        await declined;
         Assert.Empty(_launcher.Opened);
 
-        var accepted = cut.InvokeAsync(() => about.OnUpdateFound.InvokeAsync(update));
+        CheckForUpdates();
         cut.Find(".e-footer-content button.e-primary").Click();
-        await accepted;
-        Assert.Equal([update.Download], _launcher.Opened);
+        Assert.Equal([new Uri(_server, "downloads/android")], _launcher.Opened);
     }
 
     private sealed class FileSaver(List<(string, byte[])> saved) : IFileSaveService

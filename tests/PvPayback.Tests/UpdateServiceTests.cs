@@ -8,12 +8,13 @@ namespace PvPayback.Tests;
 
 public class UpdateServiceTests
 {
+    internal const string NewerRelease = """{"appVersion":"1.1.0","files":{"android":{"file":"pvpayback-1.1.0.apk","size":5767168}}}""";
     private static readonly AppEnvironment Android = new(new AppVersionInfo(new Version(1, 0, 0, 0), 0), AppPlatform.Android);
 
     [Fact]
     public async Task NewerReleaseWithAFileForThePlatform_IsOffered()
     {
-        var server = Serve("""{"appVersion":"1.1.0","files":{"android":{"file":"pvpayback-1.1.0.apk","size":5767168}}}""");
+        var server = Serve(NewerRelease);
 
         var result = await new UpdateService(Android, server, new Launcher()).CheckAsync();
 
@@ -42,20 +43,22 @@ public class UpdateServiceTests
         Assert.NotNull(result.Error);
     }
 
-    /// <summary>Answers every request on 127.0.0.1 with the release file.</summary>
-    private static Uri Serve(string releaseJson)
+    /// <summary>An update server on 127.0.0.1 that serves the release file.</summary>
+    internal static Uri Serve(string releaseJson)
     {
         var prefix = $"http://127.0.0.1:{FreePort()}/";
         var listener = new HttpListener { Prefixes = { prefix } };
         listener.Start();
         _ = Task.Run(async () =>
         {
-            var context = await listener.GetContextAsync();
-            var body = context.Request.Url?.AbsolutePath == "/release.json" ? Encoding.UTF8.GetBytes(releaseJson) : [];
-            context.Response.StatusCode = body.Length > 0 ? 200 : 404;
-            await context.Response.OutputStream.WriteAsync(body);
-            context.Response.Close();
-            listener.Stop();
+            while (true)
+            {
+                var context = await listener.GetContextAsync();
+                var body = context.Request.Url?.AbsolutePath == "/release.json" ? Encoding.UTF8.GetBytes(releaseJson) : [];
+                context.Response.StatusCode = body.Length > 0 ? 200 : 404;
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
         });
         return new Uri(prefix);
     }
