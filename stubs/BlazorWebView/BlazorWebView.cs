@@ -20,8 +20,15 @@ public class RootComponent
     public Type? ComponentType { get; set; }
 }
 
+/// <summary>The services that the web view renders its root components with: the app's own.</summary>
+public sealed record BlazorWebViewServices(IServiceCollection Services);
+
 public static class BlazorWebViewServiceExtensions
 {
-    /// <summary>Registers the web view's Blazor services (navigation, JS interop) from the served WebView package.</summary>
-    public static IServiceCollection AddMauiBlazorWebView(this IServiceCollection services) => services.AddBlazorWebView();
+    /// <summary>
+    /// Registers the web view's Blazor services (navigation, JS interop) from the served WebView
+    /// package, and the collection itself for a host that renders the root components.
+    /// </summary>
+    public static IServiceCollection AddMauiBlazorWebView(this IServiceCollection services) =>
+        services.AddBlazorWebView().AddSingleton(new BlazorWebViewServices(services));
 }
