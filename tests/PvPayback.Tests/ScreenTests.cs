@@ -19,7 +19,7 @@ public class ScreenTests : BunitContext
         Services.AddPvPaybackCore(TestSetup.TempPath("pvpayback.db")).AddPvPaybackUi()
             .AddSingleton<IFileSaveService>(new FileSaver(_saved)).AddSingleton(environment)
             .AddSingleton(new UpdateService(environment, _server, _launcher));
-        Services.GetRequiredService<YearStore>().InitializeAsync().Wait();
+        Services.InitializePvPaybackDatabase();
     }
 
     private IRenderedComponent<Routes> Screen() => Render<Routes>();

@@ -17,11 +17,10 @@ public sealed class UpdateService(AppEnvironment environment, Uri server, IExter
 
     public async Task<UpdateCheckResult> CheckAsync()
     {
-        AppRelease release;
+        AppRelease? release;
         try
         {
-            release = await Http.GetFromJsonAsync<AppRelease>(new Uri(server, "release.json"))
-                ?? throw new JsonException("empty release file");
+            release = await Http.GetFromJsonAsync<AppRelease>(new Uri(server, "release.json"));
         }
         catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
         {
@@ -29,14 +28,14 @@ public sealed class UpdateService(AppEnvironment environment, Uri server, IExter
         }
         catch (JsonException)
         {
+            release = null;
+        }
+        if (release is null || !Version.TryParse(release.AppVersion, out var version))
+        {
             return new UpdateCheckResult(false, null, "Die Antwort des Update-Servers ist ungültig.");
         }
 
         var platform = environment.Platform.ToString().ToLowerInvariant();
-        if (!Version.TryParse(release.AppVersion, out var version))
-        {
-            return new UpdateCheckResult(false, null, "Die Antwort des Update-Servers ist ungültig.");
-        }
         if (version > environment.Version.Version && release.Files?.ContainsKey(platform) == true)
         {
             return new UpdateCheckResult(false, new AvailableUpdate(release.AppVersion, new Uri(server, "downloads/" + platform)), null);
