@@ -16,8 +16,9 @@ public sealed class YearCsvExport(YearStore store, IFileSaveService files)
         foreach (var year in await store.ListAsync())
         {
             // G29 leaves out trailing zeros, which depend on how the value was stored.
-            csv.Append(year.Year).AppendJoin("", new[] { year.Production, year.FeedIn, year.GridPurchase, year.PurchasePrice, year.FeedInTariff }
-                .Select(value => ";" + value.ToString("G29", CultureInfo.CurrentCulture))).Append("\r\n");
+            var values = new[] { year.Production, year.FeedIn, year.GridPurchase, year.PurchasePrice, year.FeedInTariff }
+                .Select(value => value.ToString("G29", CultureInfo.CurrentCulture));
+            csv.AppendJoin(';', values.Prepend(year.Year.ToString(CultureInfo.CurrentCulture))).Append("\r\n");
         }
         // The byte order mark lets spreadsheet programs read the umlauts as UTF-8.
         await files.SaveAsync(FileName, [.. Encoding.UTF8.Preamble, .. Encoding.UTF8.GetBytes(csv.ToString())]);
