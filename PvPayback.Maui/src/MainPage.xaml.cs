@@ -4,7 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace PvPayback.Maui;
 
-[Microsoft.Maui.Controls.Xaml.XamlCompilation(XamlCompilationOptions.Compile)]
+[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class MainPage : ContentPage
 {
     /// <summary>
